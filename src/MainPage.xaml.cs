@@ -145,10 +145,10 @@ namespace emMango
             {
                 switch (e.Status)
                 {
-                    case GeoPositionStatus.Ready:
+                    case GeoPositionStatus.Disabled:
                         MessageBox.Show("gps is disabled / unsupported...");
                         break;
-                    case GeoPositionStatus.Disabled:
+                    case GeoPositionStatus.NoData:
                         textblockCood.Text = "location not available";
                         break;
                 }
