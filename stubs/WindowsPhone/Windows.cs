@@ -430,6 +430,7 @@ namespace System.Windows.Threading
         public override void OperationCompleted()
         {
             Interlocked.Decrement(ref pending);
+            queue.Add(() => { }); // wakes the pump: the call's completion may be taken before it ends
         }
 
         // host side: runs what is posted until no web call is under way
