@@ -59,6 +59,10 @@ namespace emMango
             {
                 watcher.Start();
             }
+            else
+            {
+                GetCurrentLocation();
+            }
         }
 
         private void CheckLocationApi_Unchecked(object sender, RoutedEventArgs e)
@@ -132,7 +136,7 @@ namespace emMango
 
         private void geocodeService_ReverseGeocodeCompleted(object sender, ReverseGeocodeCompletedEventArgs e)
         {
-            if (e.Error == null)
+            if (e.Error == null && e.Result.Results.Count > 0)
             {
                 textblockCountry.Text = e.Result.Results[0].Address.CountryRegion;
                 textblockAddress.Text = e.Result.Results[0].Address.FormattedAddress.ToString();
@@ -270,16 +274,16 @@ namespace emMango
             try
             {
                 IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
-                fileStream = new IsolatedStorageFileStream("contactsdata.txt", FileMode.Open, FileAccess.ReadWrite, isoStore);
+                fileStream = new IsolatedStorageFileStream("contactsdata.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, isoStore);
                 reader = new StreamReader(fileStream);
                 string contactslist = reader.ReadToEnd();
                 if (!string.IsNullOrEmpty(contactslist))
                 {
                     string[] details = contactslist.Split(',');
+                    SmsComposeTask smsTask = new SmsComposeTask();
                     for (int i = 0; i < details.Length; i++)
                     {
-                        SmsComposeTask smsTask = new SmsComposeTask();
-                        smsTask.To = details[i].Split(':')[1].Trim();
+                        smsTask.To += (i == 0 ? "" : ";") + details[i].Split(':')[1].Trim();
                         if (string.IsNullOrEmpty(txtEmergencyMessage.Text))
                         {
                             smsTask.Body = "help! I am in an emergency situation, Location: " + mapsUrlLink.NavigateUri.AbsoluteUri;
@@ -288,8 +292,8 @@ namespace emMango
                         {
                             smsTask.Body = txtEmergencyMessage.Text.Trim() + ", Location: " + mapsUrlLink.NavigateUri.AbsoluteUri;
                         }
-                        smsTask.Show();
                     }
+                    smsTask.Show();
                     MessageBox.Show("emergency alert SMS sent to contacts...");
                 }
                 else
@@ -299,6 +303,7 @@ namespace emMango
             }
             catch (Exception ex)
             {
+                MessageBox.Show("sending emergency alert SMS failed...");
             }
             finally
             {
@@ -318,7 +323,7 @@ namespace emMango
             try
             {
                 IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
-                fileStream = new IsolatedStorageFileStream("emailcontactsdata.txt", FileMode.Open, FileAccess.ReadWrite, isoStore);
+                fileStream = new IsolatedStorageFileStream("emailcontactsdata.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, isoStore);
                 reader = new StreamReader(fileStream);
                 string contactslist = reader.ReadToEnd();
                 if (!string.IsNullOrEmpty(contactslist))
@@ -358,6 +363,7 @@ namespace emMango
             }
             catch (Exception ex)
             {
+                MessageBox.Show("sending emergency alert Email failed...");
             }
             finally
             {
@@ -378,11 +384,11 @@ namespace emMango
                 shareLinkTask.Title = "post emergency alert to facebook";
                 if (string.IsNullOrEmpty(txtEmergencyMessage.Text))
                 {
-                    shareLinkTask.Message = txtEmergencyMessage.Text = "Help! I am in an emergnecy situation. Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
+                    shareLinkTask.Message = "Help! I am in an emergnecy situation. Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
                 }
                 else
                 {
-                    shareLinkTask.Message = txtEmergencyMessage.Text = txtEmergencyMessage.Text + " Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
+                    shareLinkTask.Message = txtEmergencyMessage.Text + " Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
                 }
                 shareLinkTask.Show();
             }
@@ -399,11 +405,11 @@ namespace emMango
                 ShareStatusTask statusTask = new ShareStatusTask();
                 if (string.IsNullOrEmpty(txtEmergencyMessage.Text))
                 {
-                    statusTask.Status = txtEmergencyMessage.Text = "Help! I am in an emergnecy situation. Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
+                    statusTask.Status = "Help! I am in an emergnecy situation. Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
                 }
                 else
                 {
-                    statusTask.Status = txtEmergencyMessage.Text = txtEmergencyMessage.Text + " Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
+                    statusTask.Status = txtEmergencyMessage.Text + " Current Location: " + textblockAddress.Text + "," + textblockCountry.Text;
                 }
                 statusTask.Show();
             }

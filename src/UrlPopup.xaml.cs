@@ -41,7 +41,7 @@ namespace emMango
             if (TaskResult.OK == e.TaskResult)
             {
                 ListBoxItem emailitem = emailsList.Items[emailsList.SelectedIndex] as ListBoxItem;
-                emailitem.Content = e.Email + " : " + e.DisplayName;
+                emailitem.Content = (e.Email + " : " + e.DisplayName).Replace(",", "");
                 return;
             }    
         }
@@ -120,7 +120,7 @@ namespace emMango
                 foreach (ListBoxItem item in contactsList.Items)
                 {
                     if (item.Content.ToString().Trim() != "click to add emergency phone contact" &&
-                        !filecontent.Contains(item.Content.ToString()))
+                        !("," + filecontent).Contains("," + item.Content.ToString().Trim() + ","))
                         filecontent += item.Content.ToString().Trim() + ",";
                 }
                 if (filecontent.EndsWith(","))
@@ -135,7 +135,7 @@ namespace emMango
                 foreach (ListBoxItem item in emailsList.Items)
                 {
                     if (item.Content.ToString().Trim() != "click to add emergency email contact" &&
-                        !Emailfilecontent.Contains(item.Content.ToString()))
+                        !("," + Emailfilecontent).Contains("," + item.Content.ToString().Trim() + ","))
                         Emailfilecontent += item.Content.ToString().Trim() + ",";
                 }
                 if (Emailfilecontent.EndsWith(","))
@@ -174,7 +174,7 @@ namespace emMango
             if (TaskResult.OK == e.TaskResult)
             {
                     ListBoxItem contactitem = contactsList.Items[contactsList.SelectedIndex] as ListBoxItem;
-                    contactitem.Content = e.DisplayName + " : " + e.PhoneNumber;   
+                    contactitem.Content = (e.DisplayName + " : " + e.PhoneNumber).Replace(",", "");   
             }
         }
 

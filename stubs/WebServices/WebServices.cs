@@ -1,5 +1,5 @@
 // Replacement of the two web services that the app calls and that can't be reached here, on one loopback
-// server: the geocode service (SOAP ReverseGeocode: the nearest place of places.tsv) and the emergency
+// server: the geocode service (SOAP ReverseGeocode: the nearest place of places.tsv within about a degree) and the emergency
 // numbers service (the numbers.tsv line of the country). The app keeps its own URLs: Start() points the
 // HTTP proxy setting at this server.
 using System;
@@ -37,10 +37,11 @@ namespace WebServices
                 XElement envelope = await XElement.LoadAsync(request.Body, LoadOptions.None, request.HttpContext.RequestAborted);
                 double latitude = (double)envelope.Descendants(Common + "Latitude").Single();
                 double longitude = (double)envelope.Descendants(Common + "Longitude").Single();
-                string[] place = places.OrderBy(p => Distance(latitude, longitude, double.Parse(p[0], CultureInfo.InvariantCulture), double.Parse(p[1], CultureInfo.InvariantCulture))).First();
+                // no place within about a degree (at sea, say): no result
+                string[] place = places.Where(p => Distance(latitude, longitude, p) < 1).OrderBy(p => Distance(latitude, longitude, p)).FirstOrDefault();
                 XElement answer = new XElement(Soap + "Envelope", new XElement(Soap + "Body",
                     new XElement(Contracts + "ReverseGeocodeResponse", new XElement(Contracts + "ReverseGeocodeResult",
-                        new XElement(Geocode + "Results", new XElement(Common + "GeocodeResult", new XElement(Common + "Address",
+                        new XElement(Geocode + "Results", place == null ? null : new XElement(Common + "GeocodeResult", new XElement(Common + "Address",
                             new XElement(Common + "CountryRegion", place[2]),
                             new XElement(Common + "FormattedAddress", place[3]))))))));
                 return Results.Text(answer.ToString(SaveOptions.DisableFormatting), "text/xml; charset=utf-8");
@@ -68,8 +69,10 @@ namespace WebServices
         }
 
         // squared degrees on a local flat map: enough to tell the nearest place
-        static double Distance(double latitude, double longitude, double placeLatitude, double placeLongitude)
+        static double Distance(double latitude, double longitude, string[] place)
         {
+            double placeLatitude = double.Parse(place[0], CultureInfo.InvariantCulture);
+            double placeLongitude = double.Parse(place[1], CultureInfo.InvariantCulture);
             double east = (longitude - placeLongitude) * Math.Cos(latitude * Math.PI / 180);
             return east * east + (latitude - placeLatitude) * (latitude - placeLatitude);
         }

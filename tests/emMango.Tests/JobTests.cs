@@ -15,9 +15,9 @@ namespace emMango.Tests
         static readonly string[] SaveContacts =
         {
             "tap menuEmergencyContact",
-            "tap contact1", "pick Jane Doe|+447700900123",
+            "tap contact1", "pick Doe, Jane|+447700900123",
             "tap contact2", "pick Raj Patel|+447700900456",
-            "tap contact5", "pick Jane Doe|jane@example.com",
+            "tap contact5", "pick Doe, Jane|jane@example.com",
             "tap contact6", "pick Raj Patel|raj@example.com",
             "tap btnBuy"
         };
@@ -66,6 +66,7 @@ namespace emMango.Tests
             Assert.Contains("textblockMedical: 999", shown);
             Assert.DoesNotContain("gps is disabled", shown);
             Assert.Contains("MessageBox: gps is disabled / unsupported...", Run("gps off"));
+            Assert.DoesNotContain("unhandled exception", Run("gps 0 0"));
         }
 
         [Fact]
@@ -102,26 +103,29 @@ namespace emMango.Tests
             string shown = Run("uncheck CheckMultipleContacts", "tap menuEmergencyContact", "tap contact3", "show");
             Assert.Contains("please enable multiple contacts in settings", shown);
             Assert.DoesNotContain("PhoneNumberChooserTask", shown);
+            Assert.Contains("contact1: Doe Jane : +447700900123", shown);
             Assert.Contains("contact2: Raj Patel : +447700900456", shown);
-            Assert.Contains("contact5: jane@example.com : Jane Doe", shown);
+            Assert.Contains("contact5: jane@example.com : Doe Jane", shown);
             Assert.DoesNotContain("popup:", Run("back", "show"));
         }
 
         [Fact]
         public void SmsAlertGoesToEachSavedPhoneContact()
         {
-            Assert.Contains("no SMS contacts are added...", Run("tap menuEmergencyContact", "tap btnCancel", "tap btnSMS"));
-            string sent = Run(SaveContacts);
-            sent = Run("gps 51.5012 -0.1416", "type txtEmergencyMessage I fell", "tap btnSMS");
-            Assert.Contains("SmsComposeTask: To=+447700900123; Body=I fell, Location: http://maps.google.com/maps?q=51.50120,-0.14160", sent);
-            Assert.Contains("SmsComposeTask: To=+447700900456;", sent);
+            Assert.Contains("no SMS contacts are added...", Run("tap btnSMS"));
+            Run(SaveContacts);
+            Assert.Contains("sending emergency alert SMS failed...", Run("tap btnSMS"));
+            string sent = Run("gps 51.5012 -0.1416", "type txtEmergencyMessage I fell", "tap btnSMS");
+            Assert.Contains("SmsComposeTask: To=+447700900123;+447700900456; Body=I fell, Location: http://maps.google.com/maps?q=51.50120,-0.14160", sent);
             Assert.Contains("emergency alert SMS sent to contacts...", sent);
         }
 
         [Fact]
         public void EmailAlertGoesToAllSavedAddresses()
         {
+            Assert.Contains("no Email contacts are added...", Run("tap btnEmail"));
             Run(SaveContacts);
+            Assert.Contains("sending emergency alert Email failed...", Run("tap btnEmail"));
             string sent = Run("gps 51.5012 -0.1416", "tap btnEmail");
             Assert.Contains("EmailComposeTask: To=jane@example.com;raj@example.com; Subject=Attention! Urgent help needed; Body=Help! I am in an emergency situation. Current Location: Buckingham Palace, London SW1A 1AA, United Kingdom View Map: http://maps.google.com/maps?q=51.50120,-0.14160", sent);
         }
