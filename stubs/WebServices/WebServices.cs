@@ -1,7 +1,7 @@
 // Replacement of the two web services that the app calls and that can't be reached here, on one loopback
-// server: the geocode service (SOAP ReverseGeocode: the nearest place of places.tsv within about a degree) and the emergency
-// numbers service (the numbers.tsv line of the country). The app keeps its own URLs: Start() points the
-// HTTP proxy setting at this server.
+// server: the geocode service (SOAP ReverseGeocode: the nearest place of places.tsv within about a
+// degree) and the emergency numbers service (the numbers.tsv line of the country). The app keeps its own
+// URLs: Start() points the HTTP proxy setting at this server.
 using System;
 using System.Globalization;
 using System.IO;
