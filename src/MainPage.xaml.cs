@@ -55,7 +55,7 @@ namespace emMango
 
         private void CheckLocationApi_Checked(object sender, RoutedEventArgs e)
         {
-            if ((watcher != null))
+            if (watcher != null)
             {
                 watcher.Start();
             }
@@ -67,7 +67,7 @@ namespace emMango
 
         private void CheckLocationApi_Unchecked(object sender, RoutedEventArgs e)
         {
-            if ((watcher != null))
+            if (watcher != null)
             {
                 watcher.Stop();
                 MessageBox.Show("location disabled...");
@@ -107,8 +107,7 @@ namespace emMango
             {
                 GeoCoordinate coord = e.Position.Location;
 
-                double lat = coord.Latitude;
-                string latitude = lat.ToString("0.00000");
+                string latitude = coord.Latitude.ToString("0.00000");
                 string longitude = coord.Longitude.ToString("0.00000");
                 textblockCood.Text = latitude + ", " + longitude;
                 string googleMapsUrl = "http://maps.google.com/maps?q=" + latitude + "," + longitude;
