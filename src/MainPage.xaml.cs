@@ -300,7 +300,7 @@ namespace emMango
                     MessageBox.Show("no SMS contacts are added...");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("sending emergency alert SMS failed...");
             }
@@ -360,7 +360,7 @@ namespace emMango
                     MessageBox.Show("no Email contacts are added...");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 MessageBox.Show("sending emergency alert Email failed...");
             }
